@@ -124,8 +124,8 @@ namespace Communicator
                         LPtoPF.Logging.Log.Write("  Refresh ProductionControlLoads from PowerFab.");
                         // This maps load name to PowerFab load ID. It is looked up by pcl.Name
                         // when material is added, so load names must be unique and must match what
-                        // the server returns. A name missing after a failed insert makes that
-                        // lookup throw KeyNotFoundException.
+                        // the server returns. A load whose name is missing, after a failed insert
+                        // or a failed refresh, gets no material and is logged.
                         Dictionary<string, string> pcloads = LPtoPF.Commands.ProductionControlLoad.GetDict(ref fsAPI, ConnectionGUID, pf.ProductionControlID, ref err);
                         if (err != "")
                         {
@@ -184,7 +184,13 @@ namespace Communicator
                                             {
                                                 LPtoPF.Coms.LoadableGroup lg = pcl.Load.Find(x => (x.Piecemark == pfd.Piecemark && x.SequenceID == pfd.SequenceID));
                                                 LPtoPF.Logging.Log.Write(String.Format("    Adding {0} loadables with pcmk {1} sequence {2} to {3}.", lg.Quantity, lg.Piecemark, lg.SequenceID, pcl.Name));
-                                                bool success = LPtoPF.Commands.ProductionControlLoadMaterial.Add(ref fsAPI, ConnectionGUID, pcloads[pcl.Name], matched_pcl.ProductionControlItemID, matched_pcl.SequenceID, lg.Quantity.ToString(), ref err);
+                                                string pcload_id;
+                                                if (!pcloads.TryGetValue(pcl.Name, out pcload_id))
+                                                {
+                                                    LPtoPF.Logging.Log.Write("      Unable to add load material: " + pcl.Name + " is not in PowerFab.");
+                                                    continue;
+                                                }
+                                                bool success = LPtoPF.Commands.ProductionControlLoadMaterial.Add(ref fsAPI, ConnectionGUID, pcload_id, matched_pcl.ProductionControlItemID, matched_pcl.SequenceID, lg.Quantity.ToString(), ref err);
                                                 if (!success)
                                                 {
                                                     LPtoPF.Logging.Log.Write("      Unable to add load material: " + err);

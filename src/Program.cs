@@ -149,10 +149,10 @@ namespace Communicator
                                 shippingDestinationGroups.Add(group_tuple);
                             }
                         }
-                        foreach (Tuple<string, string> part_tuple in shippingDestinationGroups)
+                        foreach (Tuple<string, string> group_tuple in shippingDestinationGroups)
                         {
-                            LPtoPF.Logging.Log.Write("  Get ProductionControlLoadRemaining for shipping group ID " + part_tuple.Item1);
-                            fsresProductionControlLoadRemainingGet_ResultData pclr_results = LPtoPF.Commands.ProductionControlLoadRemaining.Get(ref fsAPI, ConnectionGUID, pf.ProductionControlID, part_tuple.Item2, ref err);
+                            LPtoPF.Logging.Log.Write("  Get ProductionControlLoadRemaining for shipping group ID " + group_tuple.Item1);
+                            fsresProductionControlLoadRemainingGet_ResultData pclr_results = LPtoPF.Commands.ProductionControlLoadRemaining.Get(ref fsAPI, ConnectionGUID, pf.ProductionControlID, group_tuple.Item2, ref err);
                             // A null result is not treated as an error unless err is set. If no
                             // error was reported, the group is skipped silently.
                             if (pclr_results != null && pclr_results.ProductionControlLoadRemaining != null)
